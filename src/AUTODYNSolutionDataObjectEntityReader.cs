@@ -9,7 +9,7 @@ namespace Melmedex.AUTODYN.DataModel
     [System.CodeDom.Compiler.GeneratedCode("Melmedex.Core.CodeGeneration", "0.0")]
     public class AUTODYNSolutionDataObjectEntityReader
     {
-        public const string TypeString = "AUTODYNSolutionDataObject";
+        public const string TypeString = "AutodynSetup";
         protected readonly DataReference _entity;
 
         private readonly IReadDataModel _project;

@@ -30,7 +30,7 @@ namespace Melmedex.AUTODYN.DataModel
         /// <summary>
         /// The full string of the type of this entity.
         /// </summary>
-        public const string TypeString = "UpstreamConnectionsObject";
+        public const string TypeString = "MelvirenAUTODYNDataModelConnectionsUpstreamConnections";
 
         /// <summary>
         /// Data reference to the entity
