@@ -43,8 +43,6 @@ namespace Melmedex.AUTODYN.DataModel
             // The state is stored as an int so it can be cast back to the enum when the project is
             // loaded.
             dataPairs.Add("ResultsState", (int)_resultsState.State);
-            // IsDuplicating is written but never read back, so after a reopen bDuplicating keeps
-            // its constructor value of false.
             dataPairs.Add("IsDuplicating", bDuplicating);
             base.AugmentPersistedData(dataPairs, context);
         }
@@ -56,6 +54,10 @@ namespace Melmedex.AUTODYN.DataModel
             // throws here.
             iState = (int)dataPairs["IState"];
             _resultsState.State = (STATE)dataPairs["ResultsState"];
+            if (dataPairs.ContainsKey("IsDuplicating"))
+            {
+                bDuplicating = (bool)dataPairs["IsDuplicating"];
+            }
             base.ProcessAugmentedPersistedData(dataPairs, context);
             
         }

@@ -379,7 +379,7 @@ namespace Melmedex.AUTODYN.DataModel
                     string strDataContainerRefType = (string)valueData["KeyDataContainerType"];
                     if(strDataContainerRefType.StartsWith("Melviren."))
                     {
-                        strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(3);
+                        strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(8);
                     }
                     var dataObjectKeyList = new List<DataContainerReference>(context.Project.GetContainersByType(strDataContainerRefType));
 
@@ -421,7 +421,7 @@ namespace Melmedex.AUTODYN.DataModel
                     dataObjectKeyList.Clear();
                     if (strDataContainerRefType.StartsWith("Melviren."))
                     {
-                        strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(3);
+                        strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(8);
                     }
                     dataObjectKeyList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
 
