@@ -27,7 +27,7 @@ public class UpdateRenamedDataContainerReferenceForProjectImport : IHandleContai
             // Key is the type that may have the references. Value is a dictionary of properties for which likely should need to have
             // the references renamed if changed.
             // nb: Only call UpdateRenamedDataContainerReferencesHelper.ApplyRenames once for all entities
-            { "AUTODYNSolutionDataObject", upstreamConnectionDataContainerProperties}
+            { "AutodynSetup", upstreamConnectionDataContainerProperties}
         };
         // The container type string must match the one used in the query below, or the two passes
         // would cover different containers.
