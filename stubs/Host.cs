@@ -389,12 +389,14 @@ namespace Melmedex.Core.Addins
             Dictionary<string, string> renames = new Dictionary<string, string>();
             foreach (StoredContainer container in incoming.Containers.Where(c => Project.FindContainer(c.Name) != null))
             {
+                string newName;
                 int number = 1;
-                while (Project.FindContainer(container.Name + " " + number) != null || incoming.Containers.Any(c => c.Name == container.Name + " " + number) || renames.ContainsValue(container.Name + " " + number))
+                do
                 {
-                    number++;
+                    newName = container.Name + " " + number++;
                 }
-                renames[container.Name] = container.Name + " " + number;
+                while (Project.FindContainer(newName) != null || incoming.Containers.Any(c => c.Name == newName) || renames.ContainsValue(newName));
+                renames[container.Name] = newName;
             }
             ContainerAndDirectoryRenaming renaming = new ContainerAndDirectoryRenaming { OldContainerNameToNewContainerName = renames, IncomingBaseDpStorage = incoming };
             foreach (IHandleContainerAndDirectoryRenaming handler in Factory<IHandleContainerAndDirectoryRenaming>.CreateAll())
