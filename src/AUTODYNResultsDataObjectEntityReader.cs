@@ -51,7 +51,7 @@ namespace Melmedex.AUTODYN.DataModel
         {
             if ((entityReference.Type != TypeString))
             {
-                throw new ArgumentException("entityReference", ("Expected entity of type AUTODYNResultsDataObject, got " + entityReference.DataIdentifier));
+                throw new ArgumentException(("Expected entity of type AUTODYNResultsDataObject, got " + entityReference.DataIdentifier), "entityReference");
             }
             this._entity = entityReference;
             this._project = project;

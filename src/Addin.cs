@@ -297,7 +297,7 @@ namespace Melmedex.AUTODYN.DataModel
             {
                 var solutionDataObject = GetSolutionDataObjectFromContainerRef(context.Project, cont);
                 // AUTODYN-3781
-                string[] fileNames = { Path.GetFileName(solutionDataObject.FileName), "CAERep.xml", "PartsMesh.bin", "AssemblyMesh.bin", "IndependentMesh.bin", "MatML.xml", "CAERepOutput.xml" }; 
+                string[] fileNames = { Path.GetFileName(solutionDataObject?.FileName), "CAERep.xml", "PartsMesh.bin", "AssemblyMesh.bin", "IndependentMesh.bin", "MatML.xml", "CAERepOutput.xml" }; 
 
                 string uniqueName = Melmedex.ProjectSchematic.Queries.GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, cont);
                 string[] files = Directory.GetFiles(context.Project.FileManager.GetActiveAddinDirectoryPath(uniqueName, "ATD"), "*.*", SearchOption.AllDirectories);

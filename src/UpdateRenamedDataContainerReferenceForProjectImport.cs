@@ -2,6 +2,7 @@ using Melmedex.Core.Persistence;
 using Melmedex.Core.Persistence.ProjectImport;
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 namespace Melmedex.AUTODYN.DataModel
 {
@@ -129,11 +130,10 @@ public class UpdateRenamedDataContainerReferenceForProjectImport : IHandleContai
 
                                             if (stringAndValueDictionary["ValueEntity"] is string valueEntity)
                                             {
-                                                // ValueEntity embeds the container name as text. For
-                                                // example, with old "Part 1" and new "Part 2", every
-                                                // "Part 1" in it becomes "Part 2", including any
-                                                // other place that substring appears.
-                                                stringAndValueDictionary["ValueEntity"] = valueEntity.Replace(valueEntityContainerName, newNameforContainer);
+                                                // ValueEntity embeds the container name as text: only its
+                                                // first whole occurrence is the container's, so "Part 1"
+                                                // inside "Part 10", a type or an entity name stays.
+                                                stringAndValueDictionary["ValueEntity"] = new Regex("(?<![\\w ])" + Regex.Escape(valueEntityContainerName) + "(?![\\w ])").Replace(valueEntity, match => newNameforContainer, 1);
                                             }
                                             else
                                             {

@@ -13,17 +13,21 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         [Fact]
         public void J9_AnImportedSetupFollowsItsRenamedContainers()
         {
-            using (TestProject source = new TestProject())
-            using (TestProject target = new TestProject())
+            // "Rep" also stands in the entity's type and name: only the container's is renamed.
+            foreach (string name in new[] { "Mesh", "Rep" })
             {
-                source.AddConnectedSetup("Mesh", "Mesh");
-                target.AddConnectedSetup("Mesh", "Mesh");
+                using (TestProject source = new TestProject())
+                using (TestProject target = new TestProject())
+                {
+                    source.AddConnectedSetup(name, name);
+                    target.AddConnectedSetup(name, name);
 
-                target.Host.Import(source.Host.Save());
+                    target.Host.Import(source.Host.Save());
 
-                DataContainerReference mesh = target.Container("Mesh 1");
-                Assert.Same(mesh, target.Setup("SYS 1").simulationMeshContainer);
-                Assert.Same(target.Reference(mesh, "CAERep"), RetrieveEntity(target, "SYS 1", mesh));
+                    DataContainerReference mesh = target.Container(name + " 1");
+                    Assert.Same(mesh, target.Setup("SYS 1").simulationMeshContainer);
+                    Assert.Same(target.Reference(mesh, "CAERep"), RetrieveEntity(target, "SYS 1", mesh));
+                }
             }
         }
 

@@ -285,6 +285,8 @@ namespace Melmedex.AUTODYN.DataModel.Tests
                         File.WriteAllText(file, "");
                     }
                 }
+                // A solution container that holds no setup adds no file of its own.
+                project.Host.CreateContainer(AUTODYNStringConstants.szSolutionString2, "SYS 2");
                 IFullContext context = project.Host.Context;
 
                 Assert.Equal(skipped.OrderBy(f => f), project.Addin.GetFilesToSkipForDesignPointDuplication(context, project.Folder).OrderBy(f => f));
