@@ -18,8 +18,6 @@ namespace Melmedex.AUTODYN.DataModel.Tests
 {
     public class PersistenceTests
     {
-        private static readonly Guid ConnectionKey = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
-
         [Fact]
         public void J4_EveryValueOfASetupComesBackAfterSaveAndReopen()
         {
@@ -169,7 +167,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
                 Assert.Equal(new[] { "MechanicalSetup" }, types);
                 Assert.Equal(new[] { geom }, containers);
                 Assert.Equal(new[] { rep }, entities);
-                Assert.Equal(new[] { ConnectionKey }, keys);
+                Assert.Equal(new[] { TestProject.ConnectionKey }, keys);
                 connections.RemoveObsoleteConnections();
                 Assert.Equal(new[] { "MechanicalModel" }, connections.GetUpstreamConnectionData().Keys);
             }
@@ -231,7 +229,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
                 UpstreamConnections connection = Addin.GetUpstreamConnections(project.Host.Context, project.Container("SYS")).GetUpstreamConnectionData()["MechanicalSetup"][project.Container("Geom")];
                 Assert.Same(project.Reference(project.Container("Mesh"), "CAERep"), connection.Entity);
                 Assert.Equal("MechanicalSetup", connection.Type);
-                Assert.Equal(ConnectionKey, connection.Connection);
+                Assert.Equal(TestProject.ConnectionKey, connection.Connection);
                 Assert.False(connection.Processed);
             }
         }

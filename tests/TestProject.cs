@@ -16,6 +16,9 @@ namespace Melmedex.AUTODYN.DataModel.Tests
     {
         public const string MeshType = "Melmedex.Meshing.Core.Addin:SimulationModel";
 
+        /// <summary> The key of the connection that AddConnectedSetup adds. </summary>
+        public static readonly Guid ConnectionKey = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
+
         public TestProject()
         {
             Folder = Path.Combine(Path.GetTempPath(), "autodyn-test-" + Guid.NewGuid().ToString("N"));
@@ -48,7 +51,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
             new AutodynRep("Rep", value);
             DataContainerReference key = keyContainer == valueContainer ? value.ContainerReference : Host.CreateContainer("Geometry", keyContainer).ContainerReference;
             UpstreamConnectionsObject connections = new UpstreamConnectionsObject("Connections", setup);
-            connections.AddConnection("MechanicalSetup", key, Reference(value.ContainerReference, "CAERep"), new Guid("0f8fad5b-d9cb-469f-a165-70867728950e"));
+            connections.AddConnection("MechanicalSetup", key, Reference(value.ContainerReference, "CAERep"), ConnectionKey);
             Setup("SYS").simulationMeshContainer = value.ContainerReference;
             return connections;
         }
