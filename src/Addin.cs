@@ -35,7 +35,7 @@ namespace Melmedex.AUTODYN.DataModel
 
         public void SetupContainers()
         {
-            DataObjectContainer results = new DataObjectContainer("CAERep");
+            DataObjectContainer caeRepContainer = new DataObjectContainer("CAERep");
         } // SetupContainers
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Melmedex.AUTODYN.DataModel
             MigrationHandlerForEntityTypeRename solverEntityMigrationHandler = new MigrationHandlerForEntityTypeRename(
                 strType,
                 PersistenceScope.Project,
-                copyOldModelTypesList as IEnumerable<string>,
+                copyOldModelTypesList,
                 strNewEntityType,
                 strNewModelName);
             solverEntityMigrationHandler.TargetPersistableModelVersion = new Version("2.1.0.0");
@@ -81,7 +81,7 @@ namespace Melmedex.AUTODYN.DataModel
             MigrationHandlerForEntityTypeRename resultsEntityMigrationHandler = new MigrationHandlerForEntityTypeRename(
                 strType2,
                 PersistenceScope.Project,
-                copyOldModelTypesList2 as IEnumerable<string>,
+                copyOldModelTypesList2,
                 strNewEntityType2,
                 strNewModelName2);
             resultsEntityMigrationHandler.TargetPersistableModelVersion = new Version("2.1.0.0");
@@ -92,8 +92,7 @@ namespace Melmedex.AUTODYN.DataModel
         
         public static DataObjectContainer CreateDataContainer(string type)
         {
-            var container = new DataObjectContainer(type);
-            return container;
+            return new DataObjectContainer(type);
         }
 
         /// <summary>
@@ -165,8 +164,7 @@ namespace Melmedex.AUTODYN.DataModel
                     throw new Exception("Type not found for " + propertyTypeSpec.AbstractTypeString);
                 }
             }
-            object value = systemType.InvokeMember(property, BindingFlags.GetProperty | BindingFlags.GetField, null, instance, new object[] { });
-            return value;
+            return systemType.InvokeMember(property, BindingFlags.GetProperty | BindingFlags.GetField, null, instance, new object[] { });
         }
 
         public static UpstreamConnectionsObject GetUpstreamConnections(IProtectedContext context, DataContainerReference femDataContainer)
@@ -292,7 +290,7 @@ namespace Melmedex.AUTODYN.DataModel
         {
             bool addFile = true;
             var dataCont = context.Project.GetContainersByType("Melmedex.AUTODYN.DataModel.Addin:AUTODYN_Solution");
-            List<string> arrList = new List<string>();
+            List<string> filesToSkip = new List<string>();
             foreach (DataContainerReference cont in dataCont)
             {
                 var solutionDataObject = GetSolutionDataObjectFromContainerRef(context.Project, cont);
@@ -312,11 +310,11 @@ namespace Melmedex.AUTODYN.DataModel
                         }
                     }
                     if (addFile)
-                        arrList.Add(file);
+                        filesToSkip.Add(file);
 
                 }
             }
-            return arrList;
+            return filesToSkip;
         }
 
         public override IEnumerable<string> GetFilesToSkipForProjectArchive(IQueryContext context, FileCategory fileKind, string sourceRootDirectory)
