@@ -134,8 +134,8 @@ namespace Melmedex.AUTODYN.DataModel
             {
                 if (!System.IO.File.Exists(FileName))
                 {
-                    String containerReference = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container.ContainerReference);                    
-                    string fileLocation = context.Project.FileManager.GetActiveAddinDirectoryPath(containerReference, "ATD");
+                    String systemDirectoryName = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container.ContainerReference);                    
+                    string fileLocation = context.Project.FileManager.GetActiveAddinDirectoryPath(systemDirectoryName, "ATD");
                     this.Directory = fileLocation;
                     string filename = System.IO.Path.GetFileName(this.FileName);
                     this.FileName = fileLocation + "\\" + filename;
@@ -173,8 +173,8 @@ namespace Melmedex.AUTODYN.DataModel
             {
                 if (!System.IO.File.Exists(FileName))
                 {
-                    String containerReference = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container.ContainerReference);
-                    string fileLocation = context.Project.FileManager.GetActiveAddinDirectoryPath(containerReference, "ATD");
+                    String systemDirectoryName = GetUniqueSystemDirectoryNameForContainerQuery.InvokeAndWait(context, Container.ContainerReference);
+                    string fileLocation = context.Project.FileManager.GetActiveAddinDirectoryPath(systemDirectoryName, "ATD");
                     this.Directory = fileLocation;
                     string filename = System.IO.Path.GetFileName(this.FileName);
                     this.FileName = fileLocation + "\\" + filename;
