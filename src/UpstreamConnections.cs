@@ -165,7 +165,7 @@ namespace Melmedex.AUTODYN.DataModel
 
         private void RemoveInternalConnections(bool bUseProcessedFlag)
         {
-            var containersWIthNoConnection = new List<string>();
+            var typesWithNoConnection = new List<string>();
 
             foreach (var outerKeyValue in m_TypeToConnections)
             {
@@ -195,12 +195,12 @@ namespace Melmedex.AUTODYN.DataModel
                 // There are no more connections of this type to teh AUTODYN solution container
                 if (outerKeyValue.Value.Count == 0)
                 {
-                    containersWIthNoConnection.Add(outerKeyValue.Key);
+                    typesWithNoConnection.Add(outerKeyValue.Key);
                 }
             }
 
             // Clean-up the no longer used entries from the databank
-            foreach (var type in containersWIthNoConnection)
+            foreach (var type in typesWithNoConnection)
             {
                 m_TypeToConnections.Remove(type);
             }
@@ -315,12 +315,12 @@ namespace Melmedex.AUTODYN.DataModel
                     Dictionary<string, object> valueDataPairs = new Dictionary<string, object>();
                     keyDataPairs["No" + i.ToString()] = valueDataPairs;
 
-                    string strAttachmentType = context.Project.GetContainerType(subItem.Key);
-                    valueDataPairs.Add("KeyDataContainerType", strAttachmentType);
+                    string strContainerType = context.Project.GetContainerType(subItem.Key);
+                    valueDataPairs.Add("KeyDataContainerType", strContainerType);
                     valueDataPairs.Add("KeyDataContainerName", subItem.Key.Name);
 
-                    strAttachmentType = context.Project.GetContainerType(subItem.Value.Entity.Container);
-                    valueDataPairs.Add("ValueEntityContainerType", strAttachmentType);
+                    strContainerType = context.Project.GetContainerType(subItem.Value.Entity.Container);
+                    valueDataPairs.Add("ValueEntityContainerType", strContainerType);
                     valueDataPairs.Add("ValueEntityContainerName", subItem.Value.Entity.Container.Name);
 
                     valueDataPairs.Add("ValueEntity", subItem.Value.Entity.ToString());
@@ -356,7 +356,7 @@ namespace Melmedex.AUTODYN.DataModel
 
             foreach (KeyValuePair<string, object> typeItem in  (Dictionary<string,object>)dataPairs["m_TypeToConnections"])
             {
-                var dataPairs2 = (Dictionary<string, object>)typeItem.Value;
+                var connectionDataPairs = (Dictionary<string, object>)typeItem.Value;
                 var typeItemValue = new Dictionary<DataContainerReference, UpstreamConnections>();
                 
 
@@ -372,16 +372,16 @@ namespace Melmedex.AUTODYN.DataModel
                 m_TypeToConnections.Add(strDataType, typeItemValue);
 
                 int i = 0;
-                foreach (KeyValuePair<string, object> item in dataPairs2)
+                foreach (KeyValuePair<string, object> item in connectionDataPairs)
                 {
-                    var valueData = (Dictionary<string, object>)dataPairs2["No" + i.ToString()];
+                    var valueData = (Dictionary<string, object>)connectionDataPairs["No" + i.ToString()];
 
                     string strDataContainerRefType = (string)valueData["KeyDataContainerType"];
                     if(strDataContainerRefType.StartsWith("Melviren."))
                     {
                         strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(8);
                     }
-                    var dataObjectKeyList = new List<DataContainerReference>(context.Project.GetContainersByType(strDataContainerRefType));
+                    var containerList = new List<DataContainerReference>(context.Project.GetContainersByType(strDataContainerRefType));
 
                     if (VersionNumber <= R12012)
                     {
@@ -389,41 +389,41 @@ namespace Melmedex.AUTODYN.DataModel
                             strDataContainerRefType == "Melmedex.Simulation.Core.Addin:SimulationModel")
                         {
                             strDataContainerRefType = "Melmedex.Meshing.Core.Addin:SimulationModel";                               
-                            dataObjectKeyList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
+                            containerList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
                         }
                     }
 
 
-                    string strEntityName = (string)valueData["KeyDataContainerName"];
+                    string strContainerName = (string)valueData["KeyDataContainerName"];
                     
                     DataContainerReference refDataContainer =  null;
-                    foreach (DataContainerReference dataObject in dataObjectKeyList)
+                    foreach (DataContainerReference containerReference in containerList)
                     {
                         if (VersionNumber == R12011)
                         {
-                            if (dataObject.BaseName == strEntityName)
+                            if (containerReference.BaseName == strContainerName)
                             {
-                                refDataContainer = dataObject;
+                                refDataContainer = containerReference;
                                 break;
                             }
                         }
                         else
                         {
-                            if (dataObject.Name == strEntityName)
+                            if (containerReference.Name == strContainerName)
                             {
-                                refDataContainer= dataObject;
+                                refDataContainer= containerReference;
                                 break;
                             }
                         }
                     }
 
                     strDataContainerRefType = (string)valueData["ValueEntityContainerType"];
-                    dataObjectKeyList.Clear();
+                    containerList.Clear();
                     if (strDataContainerRefType.StartsWith("Melviren."))
                     {
                         strDataContainerRefType = "Melmedex" + strDataContainerRefType.Substring(8);
                     }
-                    dataObjectKeyList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
+                    containerList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
 
                     if (VersionNumber <= R12012)
                     {
@@ -431,27 +431,27 @@ namespace Melmedex.AUTODYN.DataModel
                             strDataContainerRefType == "Melmedex.Simulation.Core.Addin:SimulationModel")
                         {
                             strDataContainerRefType = "Melmedex.Meshing.Core.Addin:SimulationModel";
-                            dataObjectKeyList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
+                            containerList.AddRange(context.Project.GetContainersByType(strDataContainerRefType));
                         }
                     }
                 
-                    strEntityName = (string)valueData["ValueEntityContainerName"];                   
+                    strContainerName = (string)valueData["ValueEntityContainerName"];                   
                     DataContainerReference valueContainer = null;
-                    foreach (DataContainerReference dataObject in dataObjectKeyList)
+                    foreach (DataContainerReference containerReference in containerList)
                     {
                         if (VersionNumber == R12011)
                         {
-                            if (dataObject.BaseName == strEntityName)
+                            if (containerReference.BaseName == strContainerName)
                             {
-                                valueContainer = dataObject;
+                                valueContainer = containerReference;
                                 break;
                             }
                         }
                         else
                         {
-                            if (dataObject.Name == strEntityName)
+                            if (containerReference.Name == strContainerName)
                             {
-                                valueContainer = dataObject;
+                                valueContainer = containerReference;
                                 break;
                             }
                         }
