@@ -19,7 +19,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
     public class AddinTests
     {
         [Fact]
-        public void J1_LoadRegistersCommandsMigrationsAndImportHandler_UnloadRemovesTheCommands()
+        public void LoadRegistersCommandsMigrationsAndImportHandler_UnloadRemovesTheCommands()
         {
             Addin.CommandContext = null;
             using (TestProject project = new TestProject())
@@ -51,7 +51,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J2_EveryInvokeOverloadStoresAFreshCallbackContext_AndLeavesTheConfigurationAlone()
+        public void EveryInvokeOverloadStoresAFreshCallbackContext_AndLeavesTheConfigurationAlone()
         {
             using (TestProject project = new TestProject())
             {
@@ -92,7 +92,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J3_KnownTypesGiveContainers_UnknownThrows_SetupIsFoundAfterTheReKey()
+        public void KnownTypesGiveContainers_UnknownThrows_SetupIsFoundAfterTheReKey()
         {
             Addin addin = new Addin();
             Assert.Equal(AUTODYNStringConstants.szSolutionString, ((DataObjectContainer)addin.CreateContainer(AUTODYNStringConstants.szSolutionString2)).Type);
@@ -116,7 +116,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J11_PropertiesBindingsAndConnectionsAreReadThroughTheProject()
+        public void PropertiesBindingsAndConnectionsAreReadThroughTheProject()
         {
             using (TestProject project = new TestProject())
             {
@@ -152,7 +152,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J12_ValuesSetThroughTheWritersAreOnTheObjectsAndReadBack()
+        public void ValuesSetThroughTheWritersAreOnTheObjectsAndReadBack()
         {
             using (TestProject project = new TestProject())
             {

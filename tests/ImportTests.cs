@@ -11,7 +11,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
     public class ImportTests
     {
         [Fact]
-        public void J9_AnImportedSetupFollowsItsRenamedContainers()
+        public void AnImportedSetupFollowsItsRenamedContainers()
         {
             // "Rep" also stands in the entity's type and name: only the container's is renamed.
             foreach (string name in new[] { "Mesh", "Rep" })

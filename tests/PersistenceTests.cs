@@ -19,7 +19,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
     public class PersistenceTests
     {
         [Fact]
-        public void J4_EveryValueOfASetupComesBackAfterSaveAndReopen()
+        public void EveryValueOfASetupComesBackAfterSaveAndReopen()
         {
             using (TestProject project = new TestProject())
             {
@@ -99,7 +99,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J5_ResultsComeBackAfterSaveAndReopen()
+        public void ResultsComeBackAfterSaveAndReopen()
         {
             using (TestProject project = new TestProject())
             {
@@ -121,7 +121,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J6_TheMeshFileReferenceOfACAERepComesBack()
+        public void TheMeshFileReferenceOfACAERepComesBack()
         {
             using (TestProject project = new TestProject())
             {
@@ -137,7 +137,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J7_ConnectionsAreAddedFoundRetrievedAndDroppedWhenObsolete()
+        public void ConnectionsAreAddedFoundRetrievedAndDroppedWhenObsolete()
         {
             using (TestProject project = new TestProject())
             {
@@ -218,7 +218,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J8_ConnectionsComeBackBoundToTheReopenedContainersAndEntities()
+        public void ConnectionsComeBackBoundToTheReopenedContainersAndEntities()
         {
             using (TestProject project = new TestProject())
             {
@@ -266,7 +266,7 @@ namespace Melmedex.AUTODYN.DataModel.Tests
         }
 
         [Fact]
-        public void J10_FilesToSkipAreEveryAtdFileButTheModelAndMeshData_ArchiveOnlyForOutput()
+        public void FilesToSkipAreEveryAtdFileButTheModelAndMeshData_ArchiveOnlyForOutput()
         {
             using (TestProject project = new TestProject())
             {
